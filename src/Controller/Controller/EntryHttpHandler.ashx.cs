@@ -21,6 +21,7 @@ namespace VALRELIO.Services.AccessGate.Web.Controller
         }
         public void ProcessRequest(HttpContext context)
         {
+            Controller.ProcessRequest.ProcessEntryRequest(context);
         }
     }
 

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" Class="VALRELIO.Services.AccessGate.Web.Controller.EntryHttpHandler" %>
