@@ -8,10 +8,10 @@ sed 's/8080/18080/; s/9000/19000/' nginx.conf > $tmp/nginx.conf
 nginx -p "$PWD" -e $tmp/nginx.log -g "daemon off; pid $tmp/nginx.pid;" -c $tmp/nginx.conf & ngx=$!
 trap 'kill $mono $ngx; rm -rf $tmp' EXIT
 
-serve() { # 副本名 [设置 值]
+serve() { # 副本名 [设置 值]；企业标识 acme 写作 Acme
   [ -n "$mono" ] && kill $mono && wait $mono
   cp -r src/Controller/Controller $tmp/$1
-  sed -i "s/\"$2\" value=\"[^\"]*\"/\"$2\" value=\"$3\"/" $tmp/$1/Web.config
+  sed -i -e "s/\"$2\" value=\"[^\"]*\"/\"$2\" value=\"$3\"/" -e 's/"acme"/"Acme"/' $tmp/$1/Web.config $tmp/$1/App_Data/AccessGate.xml
   fastcgi-mono-server4 /applications=/:$tmp/$1 /socket=tcp:127.0.0.1:19000 >$tmp/mono.log 2>&1 & mono=$!
   curl -s --retry 60 --retry-delay 1 --retry-connrefused http://127.0.0.1:18080/ >/dev/null
 }
@@ -23,7 +23,7 @@ check() { # 应含的文本 curl 参数…
 
 serve site
 check "mail.localhost/" "${u}mail"
-check "crm.localhost/Customer.aspx?id=42&tab=orders" "${u}crm/42/orders"
+check "crm.localhost/Customer.aspx?id=42&tab=Orders" "${u}Crm/42/Orders"
 check "mail.intranet.localhost/Read.aspx?folder=inbox" -H "$h" "${u}mail/inbox"
 check "参数个数不足" "${u}crm/42"
 check "缺少关键参数" "$u"

@@ -63,7 +63,7 @@ namespace VALRELIO.Services.AccessGate.Service
 
         public bool IsEntryRequestTag(string tag)
         {
-            return ListPlat().Elements("Entry").Any(e => (string)e.Attribute("Tag") == tag);
+            return ListPlat().Elements("Entry").Any(e => String.Equals((string)e.Attribute("Tag"), tag, StringComparison.OrdinalIgnoreCase));
         }
 
         public VisitEntry ProcessEntryServiceStrById(int customId, string[] paramList, int netType)
@@ -74,7 +74,7 @@ namespace VALRELIO.Services.AccessGate.Service
             XElement[] entries;
             if (!cache.TryGetValue(customId, out entries))
                 entries = GetPlat(customId).Elements("Entry").ToArray();
-            var tagEntries = entries.Where(e => (string)e.Attribute("Tag") == tag).ToArray();
+            var tagEntries = entries.Where(e => String.Equals((string)e.Attribute("Tag"), tag, StringComparison.OrdinalIgnoreCase)).ToArray();
             if (tagEntries.Length == 0)
                 throw new ServiceNotFoundException("服务:“" + tag + "”不存在");
             var entry = tagEntries.FirstOrDefault(e => (int)e.Attribute("NetType") == netType);

@@ -21,7 +21,7 @@ namespace VALRELIO.Services.AccessGate.Web.Controller
         private readonly static ISaasPlatSettingProvider saasService = ServiceFactory<ISaasPlatSettingProvider>.CreateInstance();
         static ProcessRequest()
         {
-            _platSetting = new Dictionary<string, PlatSetting>(100);
+            _platSetting = new Dictionary<string, PlatSetting>(100, StringComparer.OrdinalIgnoreCase);
             if (SysSetting.Instance.IsSaasSys)
             {
                 saasService
@@ -66,7 +66,7 @@ namespace VALRELIO.Services.AccessGate.Web.Controller
         {
             string subPath = context.Request.Url.Query;          
 
-            subPath = subPath.Trim().TrimStart('?').ToLower();
+            subPath = subPath.Trim().TrimStart('?');
             //获取参数值集合
             List<string> paramList = new List<string>(subPath.Split('/'));
 
