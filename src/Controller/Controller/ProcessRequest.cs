@@ -96,8 +96,7 @@ namespace VALRELIO.Services.AccessGate.Web.Controller
 
             try
             {
-                int netType = 0;
-                netType = ServiceFactory<IPlatSettingProvider>.CreateInstance().GetNetTypeByHostName(visitSetting.CustomId, context.Request.Url.Host);
+                int netType = ServiceFactory<IPlatSettingProvider>.CreateInstance().GetNetTypeByHostName(visitSetting.CustomId, context.Request.Url.Host);
                 var visitEntry = service.ProcessEntryServiceStrById(visitSetting.CustomId, paramList.ToArray(), netType);
                 visitEntry.Process(context.Response);
             }
